@@ -1,0 +1,15 @@
+using Android.Util;
+
+namespace AndroidForm.Droid
+{
+    public class MyLogPrinter : ILogPrinter
+    {
+        /// <summary>
+        /// Every message is written at warning level, under the caller's tag.
+        /// </summary>
+        void PrintLog(string tag, string msg)
+        {
+            Log.Warn(tag, msg);
+        }
+    }
+}
