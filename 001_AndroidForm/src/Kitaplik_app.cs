@@ -66,8 +66,9 @@ namespace AndroidForm
         {
             soruCizimleriniGuncelle();
             // Only the first enfGoster slots are touched, which matches the number created in
-            // HerseyiCiz; the slots are refreshed before being shown so they never show a question
-            // left over from another page or test.
+            // HerseyiCiz; the slots are refreshed first, which shows those that hold a question,
+            // so they never show a question left over from another page or test.
+            if (goster) return;
             for (int i = 0; i < enfGoster; i++)
             {
                 soruCizimleri[i].Goster(goster);
@@ -629,15 +630,20 @@ namespace AndroidForm
             // including enf_icerik*n; with 5 per page, page 3 covers 10 to 14.
             int kitap_basla = sayfaSistemi.enf_icerik * sayfaSistemi.suankisayfa - sayfaSistemi.enf_icerik;
             int kitap_bit = kitap_basla + sayfaSistemi.enf_icerik;
+            // Slots past the test's last question are hidden and not filled; before a test is
+            // chosen every slot is.
+            int soruSayisi = suankitk.test == null ? 0 : suankitk.test.soruSayisi;
+            for (int i = kitap_basla; i < kitap_bit; i++)
+            {
+                soruCizimleri[i - kitap_basla].Goster(i < soruSayisi);
+            }
+            kitap_bit = Math.Min(kitap_bit, soruSayisi);
             string soruTip = suankitk.soruTip;
             // Only the "Txt" and "Resimli" question types redraw the slots; any other soruTip
             // leaves them showing their previous questions.
             switch (soruTip)
             {
                 case "Txt":
-                    // Every slot on the page is filled even on the last page, so the question
-                    // index can run past the test's question count when that count is not a
-                    // multiple of enf_icerik.
                     for (int i = kitap_basla; i < kitap_bit; i++)
                     {
                         soruCiziminiGuncelle_Txt(i - kitap_basla, i);

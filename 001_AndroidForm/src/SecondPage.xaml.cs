@@ -168,8 +168,7 @@ namespace AndroidForm
             // time of day is ignored.
             gunlukodulualdi = lastDateUsed.ToString("d") == DateTime.Now.ToString("d");
             string msg = string.Empty;
-            // Nothing in this method changes while internetli is false, and msg is built but never
-            // shown.
+            // Nothing in this method changes or shows while internetli is false.
             if (internetli)
             {
                 if (WebsUtil.BaglantiKontrol())
@@ -196,6 +195,8 @@ namespace AndroidForm
                     }
                 }
             }
+            if (msg != string.Empty)
+                Application.Current.MainPage.DisplayAlert("Bildirim", msg, "X");
         }
 
 

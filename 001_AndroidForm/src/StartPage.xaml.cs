@@ -4,6 +4,7 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
+using AndroidForm.SnRutilities;
 using static AndroidForm.SnRutilities.WebsUtil;
 using System.Threading.Tasks;
 using Xamarin.Essentials;

@@ -4,7 +4,7 @@ using System.Linq;
 using AndroidForm.JalteTro;
 
 using Xamarin.Forms;
-using AndroidForm.JalteTro.Android;
+using AndroidForm.SnRutilities;
 
 namespace AndroidForm
 {

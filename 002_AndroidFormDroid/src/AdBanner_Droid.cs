@@ -1,5 +1,6 @@
 using Android.Content;
 using Android.Gms.Ads;
+using AndroidForm;
 using AndroidForm.Droid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;

@@ -7,7 +7,7 @@ namespace AndroidForm.Droid
         /// <summary>
         /// Every message is written at warning level, under the caller's tag.
         /// </summary>
-        void PrintLog(string tag, string msg)
+        public void PrintLog(string tag, string msg)
         {
             Log.Warn(tag, msg);
         }

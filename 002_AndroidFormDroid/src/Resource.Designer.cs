@@ -8,6 +8,22 @@ namespace AndroidForm.Droid {
     ///  </summary>
     public partial class Resource {
 
+        public class Layout {
+            
+            // aapt tarafından üretildi. Asla buna dokunmayın...
+            public const int Tabbar = 2131492864;
+            
+            // aapt tarafından üretildi. Asla buna dokunmayın...
+            public const int Toolbar = 2131492865;
+            
+            static Layout() {
+                global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+            }
+            
+            private Layout() {
+            }
+        }
+        
         public class Xml {
             
             // aapt tarafından üretildi. Asla buna dokunmayın...
