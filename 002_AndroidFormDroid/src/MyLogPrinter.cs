@@ -1,5 +1,8 @@
 using Android.Util;
+using AndroidForm.Droid;
+using Xamarin.Forms;
 
+[assembly: Dependency(typeof(MyLogPrinter))]
 namespace AndroidForm.Droid
 {
     public class MyLogPrinter : ILogPrinter

@@ -128,7 +128,7 @@ namespace Android.OS
     /// </summary>
     public sealed class Looper
     {
-        readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
+        readonly BlockingCollection<(Action action, bool quiet)> queue = new BlockingCollection<(Action, bool)>();
         readonly Stopwatch quiet = Stopwatch.StartNew();
         int running;
 
@@ -148,18 +148,24 @@ namespace Android.OS
         /// <summary>Runs the posted actions until Quit.</summary>
         public static void Loop()
         {
-            foreach (Action action in MainLooper.queue.GetConsumingEnumerable())
+            foreach (var (action, quiet) in MainLooper.queue.GetConsumingEnumerable())
             {
                 Interlocked.Exchange(ref MainLooper.running, 1);
                 action();
-                MainLooper.quiet.Restart();
+                if (!quiet) MainLooper.quiet.Restart();
                 Interlocked.Exchange(ref MainLooper.running, 0);
             }
         }
 
         public void Post(Action action)
         {
-            if (!queue.IsAddingCompleted) queue.Add(action);
+            Post(action, false);
+        }
+
+        /// <summary>A quiet action (a timer's tick) does not count against IsIdle once it has run.</summary>
+        public void Post(Action action, bool quiet)
+        {
+            if (!queue.IsAddingCompleted) queue.Add((action, quiet));
         }
 
         public void Quit()

@@ -252,7 +252,7 @@ namespace Xamarin.Forms.Platform.Android
                 if (!timers.Contains(timer) || callback()) return;
                 timers.Remove(timer);
                 timer.Dispose();
-            }), null, Timeout.InfiniteTimeSpan, period);
+            }, true), null, Timeout.InfiniteTimeSpan, period);
             timers.Add(timer);
             timer.Change(period, period);
         }

@@ -268,7 +268,7 @@ namespace Phone
             Idle();
         }
 
-        public void Network(bool on)
+        public static void Network(bool on)
         {
             Connectivity.NetworkAccess = on ? NetworkAccess.Internet : NetworkAccess.None;
         }

@@ -47,7 +47,7 @@ namespace Phone
                 case "tap": phone.Tap(rest); break;
                 case "toggle": phone.Toggle(rest == "" ? "switch" : rest); break;
                 case "back": phone.Back(); break;
-                case "network": phone.Network(rest == "on"); break;
+                case "network": Phone.Network(rest == "on"); break;
                 case "screen": phone.Idle(); break;
                 case "wait":
                     if (!phone.WaitFor(rest)) Console.WriteLine("! not on the screen: " + rest);
