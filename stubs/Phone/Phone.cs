@@ -112,7 +112,7 @@ namespace Phone
                     ElementLines(page, lines);
                 }
                 lock (Launcher.OpenedUris)
-                    if (Launcher.OpenedUris.Count > 0) lines.Add(new Line { Text = "opened " + Launcher.OpenedUris.Last() });
+                    if (Launcher.OpenedUris.Count > 0) lines.Add(new Line { Text = "opened " + Launcher.OpenedUris.Last().OriginalString });
                 return lines;
             });
         }
