@@ -81,8 +81,6 @@ namespace AndroidForm
         }
 
         private void EndUpdateSigninTimer() {
-            // The null check covers the first sign-in, when no thread has been created yet.
-            thread?.Abort();
             timerSet = false;
         }
         /// <summary>

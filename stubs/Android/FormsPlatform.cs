@@ -133,7 +133,10 @@ namespace Xamarin.Forms.Platform.Android
             application.ModalPushed += (s, e) => Show(e.Modal);
             application.PropertyChanged += (s, e) =>
             {
-                if (e.PropertyName == nameof(Application.MainPage)) Show(application.MainPage);
+                if (e.PropertyName != nameof(Application.MainPage)) return;
+                // A new main page replaces everything shown before it, the modal pages too.
+                while (application.NavigationProxy.ModalStack.Count > 0) application.NavigationProxy.PopModalAsync(false);
+                Show(application.MainPage);
             };
             Show(application.MainPage);
             application.SendStart();

@@ -35,6 +35,9 @@ namespace Server
 
         public List<User> Users { get; } = new List<User>();
 
+        /// <summary>How long a book's data takes to arrive, as on a slow network.</summary>
+        public TimeSpan BookDelay { get; set; }
+
         /// <summary>The premium request forms that were recorded, each as its posted fields.</summary>
         public List<Dictionary<string, string>> PremiumRequests { get; } = new List<Dictionary<string, string>>();
 
@@ -61,8 +64,11 @@ namespace Server
                 HttpListenerContext context;
                 try { context = await listener.GetContextAsync(); }
                 catch (Exception) { return; }
-                try { Answer(context); }
-                catch (Exception e) { Reply(context.Response, 500, e.Message); }
+                _ = Task.Run(() =>
+                {
+                    try { Answer(context); }
+                    catch (Exception e) { Reply(context.Response, 500, e.Message); }
+                });
             }
         }
 
@@ -89,6 +95,7 @@ namespace Server
             }
             else if (path.StartsWith(DataPath) && path.EndsWith(".json") && Books().Contains(path.Substring(DataPath.Length, path.Length - DataPath.Length - 5)))
             {
+                System.Threading.Thread.Sleep(BookDelay);
                 Reply(context.Response, 200, File.ReadAllText(Path.Combine(booksFolder, path.Substring(DataPath.Length))));
             }
             else

@@ -60,9 +60,10 @@ namespace AndroidForm.Tests
             return (T)phone.Find(target).Target;
         }
 
-        public static int LineOf(this Phone.Phone phone, Func<Phone.Line, bool> match)
+        /// <summary>The number of the first line that matches, as the phone takes it.</summary>
+        public static string LineOf(this Phone.Phone phone, Func<Phone.Line, bool> match)
         {
-            return phone.Lines().FindIndex(l => match(l)) + 1;
+            return (phone.Lines().FindIndex(l => match(l)) + 1).ToString();
         }
     }
 }
