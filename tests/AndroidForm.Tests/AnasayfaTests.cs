@@ -17,14 +17,6 @@ namespace AndroidForm.Tests
             Cihaz.Run(typeof(AnasayfaTests), stage, server, data ?? Cihaz.NewDataFolder());
         }
 
-        static Phone.Phone OpenTest(string data)
-        {
-            Phone.Phone phone = Ekran.Start(data);
-            phone.OnBooks();
-            phone.OpenTest("Türkçe", "Sözcükte Anlam");
-            return phone;
-        }
-
         [Fact]
         public void Exam_LocksCountsDownRefusesAndEndsOnce()
         {
@@ -35,15 +27,15 @@ namespace AndroidForm.Tests
         static void ExamStage(string data)
         {
             Platform.TimerSpeed = 60;
-            using var phone = OpenTest(data);
+            using var phone = Ekran.StartOnTest(data);
             phone.Tap("A#1");
             phone.Tap("Sınav Başlat");
             phone.Alert("Sınav Başlatılamadı");
             phone.Tap("X");
-            phone.Type("(Dakika?)", "10");
+            phone.Type("(Dakika?)", "30");
             phone.Tap("Sınav Başlat");
             phone.See("(off) (disabled)");
-            Assert.Matches(new Regex(@"<00:0\d:\d\d> \(read-only\)"), phone.Screen());
+            Assert.Matches(new Regex(@"<00:[0-2]\d:\d\d> \(read-only\)"), phone.Screen());
             Assert.Empty(phone.OnMain(() => Kitaplik_app.suankitk.test.yanlisSorular));
             phone.Tap("Sınav Başlat");
             Assert.Contains("zaten başladı", phone.Alert("SINAV"));
@@ -161,7 +153,7 @@ namespace AndroidForm.Tests
 
         static void SupportStage(string data)
         {
-            using var phone = OpenTest(data);
+            using var phone = Ekran.StartOnTest(data);
             phone.Tap("Bizi Destekleyin");
             phone.Alert("PANEL");
             phone.Tap("YILDIZ VER");

@@ -76,9 +76,7 @@ namespace AndroidForm.Tests
 
         static void AdShownStage(string data)
         {
-            using var phone = Ekran.Start(data);
-            phone.OnBooks();
-            phone.OpenTest("Türkçe", "Sözcükte Anlam");
+            using var phone = Ekran.StartOnTest(data);
             phone.Tap("A");
             phone.See("interstitial ad YOUR_INTERSTITIAL_AD_UNIT_ID");
             phone.Tap(Phone.Phone.CloseAd);
@@ -87,9 +85,7 @@ namespace AndroidForm.Tests
 
         static void NoAdStage(string data)
         {
-            using var phone = Ekran.Start(data);
-            phone.OnBooks();
-            phone.OpenTest("Türkçe", "Sözcükte Anlam");
+            using var phone = Ekran.StartOnTest(data);
             phone.Tap("A");
             phone.See("Yanlış Sayısı = 1");
             phone.NotSee("interstitial");

@@ -16,20 +16,12 @@ namespace AndroidForm.Tests
                 Cihaz.Run(typeof(CalismaTests), stage, server, data ?? Cihaz.NewDataFolder());
         }
 
-        static Phone.Phone OpenTest(string data, string book = "Türkçe", string test = "Sözcükte Anlam")
-        {
-            Phone.Phone phone = Ekran.Start(data);
-            phone.OnBooks();
-            phone.OpenTest(book, test);
-            return phone;
-        }
-
         [Fact]
         public void OpenTxtTest_ShowsPageOneWithTheFirstFiveQuestionsInOrder() => Run(nameof(OpenTxtStage));
 
         static void OpenTxtStage(string data)
         {
-            using var phone = OpenTest(data);
+            using var phone = Ekran.StartOnTest(data);
             var lines = phone.Lines().Select(l => l.Text).ToList();
             Assert.Equal(2, lines.Count(l => l == "[1/2]"));
             int[] numbers = Enumerable.Range(1, 5).Select(n => lines.IndexOf("(" + n + ")-")).ToArray();
@@ -44,7 +36,7 @@ namespace AndroidForm.Tests
 
         static void OpenPictureStage(string data)
         {
-            using var phone = OpenTest(data, "Matematik", "Kesirler");
+            using var phone = Ekran.StartOnTest(data, "Matematik", "Kesirler");
             var lines = phone.Lines().Select(l => l.Text).ToList();
             int first = lines.IndexOf("(1)-");
             Assert.Equal(new[] { "(image)", "[A]", "[B]", "[C]", "[D]", "[E]", "[Cevabı Gör]", "(2)-" }, lines.Skip(first + 1).Take(8));
@@ -60,7 +52,7 @@ namespace AndroidForm.Tests
 
         static void AnswerStage(string data)
         {
-            using var phone = OpenTest(data);
+            using var phone = Ekran.StartOnTest(data);
             phone.Tap("A#1");
             phone.See("Yanlış Sorular (Soru No): 1");
             phone.Tap("C#2");
@@ -80,7 +72,7 @@ namespace AndroidForm.Tests
 
         static void PageStage(string data)
         {
-            using var phone = OpenTest(data);
+            using var phone = Ekran.StartOnTest(data);
             phone.Tap("<");
             Assert.Equal(2, phone.Lines().Count(l => l.Text == "[1/2]"));
             phone.Tap(">#2");
@@ -99,7 +91,7 @@ namespace AndroidForm.Tests
 
         static void ShortTestStage(string data)
         {
-            using var phone = OpenTest(data, "Türkçe", "Cümlede Anlam");
+            using var phone = Ekran.StartOnTest(data, "Türkçe", "Cümlede Anlam");
             var lines = phone.Lines().Select(l => l.Text).ToList();
             Assert.Equal(new[] { "(1)-", "(2)-", "(3)-" }, lines.Where(l => l.EndsWith(")-")));
             Assert.Equal(3, lines.Count(l => l == "[A]"));
@@ -112,7 +104,7 @@ namespace AndroidForm.Tests
 
         static void SwitchStage(string data)
         {
-            using var phone = OpenTest(data);
+            using var phone = Ekran.StartOnTest(data);
             phone.Tap("A#1");
             phone.See("Yanlış Sayısı = 1");
             phone.Toggle();
@@ -127,7 +119,7 @@ namespace AndroidForm.Tests
 
         static void BackStage(string data)
         {
-            using var phone = OpenTest(data);
+            using var phone = Ekran.StartOnTest(data);
             phone.Back();
             phone.See("[Türkçe]");
             phone.NotSee("(1)-");
@@ -146,7 +138,7 @@ namespace AndroidForm.Tests
 
         static void ShowAnswerStage(string data)
         {
-            using var phone = OpenTest(data);
+            using var phone = Ekran.StartOnTest(data);
             phone.Tap("Cevabı Gör");
             Assert.Contains("  B", phone.Alert("DOĞRU CEVAP"));
             phone.Tap("DEVAM");
@@ -172,7 +164,7 @@ namespace AndroidForm.Tests
 
         static void OfflineAnswerStage(string data)
         {
-            using var phone = OpenTest(data);
+            using var phone = Ekran.StartOnTest(data);
             Phone.Phone.Network(false);
             phone.Tap("B#1");
             phone.See("Doğru Sayısı = 1");

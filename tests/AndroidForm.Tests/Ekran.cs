@@ -40,6 +40,15 @@ namespace AndroidForm.Tests
             phone.See(book);
         }
 
+        /// <summary>Starts the app online and opens a test of one of its books.</summary>
+        public static Phone.Phone StartOnTest(string dataFolder, string book = "Türkçe", string test = "Sözcükte Anlam")
+        {
+            Phone.Phone phone = Start(dataFolder);
+            phone.OnBooks();
+            phone.OpenTest(book, test);
+            return phone;
+        }
+
         public static void OpenTest(this Phone.Phone phone, string book, string test)
         {
             phone.Tap(book);

@@ -34,9 +34,14 @@ namespace AndroidForm.Tests
         {
             Phone.Phone phone = Ekran.Start(data);
             phone.OnBooks();
+            OpenLogin(phone);
+            return phone;
+        }
+
+        static void OpenLogin(Phone.Phone phone)
+        {
             phone.OnMain(() => LoadingPage.SetNavigationPage(new LoginPage()));
             phone.See("[Giriş Yap]");
-            return phone;
         }
 
         static void SignIn(Phone.Phone phone, string name, string password)
@@ -157,11 +162,7 @@ namespace AndroidForm.Tests
             using var phone = OpenLogin(data);
             foreach (var (who, found) in new[] { ("veli@example.com", true), ("kimse", false) })
             {
-                if (!found)
-                {
-                    phone.OnMain(() => LoadingPage.SetNavigationPage(new LoginPage()));
-                    phone.See("[Şifremi Unuttum]");
-                }
+                if (!found) OpenLogin(phone);
                 phone.Tap("Şifremi Unuttum");
                 phone.See("Kullanıcı Adı veya Email Adresiniz :");
                 phone.See("Online");
@@ -186,11 +187,7 @@ namespace AndroidForm.Tests
             using var phone = OpenLogin(data);
             foreach (bool sent in new[] { true, false })
             {
-                if (!sent)
-                {
-                    phone.OnMain(() => LoadingPage.SetNavigationPage(new LoginPage()));
-                    phone.See("[Giriş Yap]");
-                }
+                if (!sent) OpenLogin(phone);
                 SignIn(phone, "veli", "parola");
                 phone.Alert("GİRİŞ BAŞARILI");
                 phone.Tap("X");
