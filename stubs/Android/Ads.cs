@@ -52,7 +52,6 @@ namespace Android.Gms.Ads
 
     public sealed class LoadAdError
     {
-        public string Message { get; set; }
     }
 
     public class AdView : Android.Views.View

@@ -67,7 +67,6 @@ namespace Android.App
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ActivityAttribute : Attribute
     {
-        public string Label { get; set; }
         public string Theme { get; set; }
         public bool MainLauncher { get; set; }
         public Android.Content.PM.ConfigChanges ConfigurationChanges { get; set; }
@@ -243,8 +242,5 @@ namespace Java.Lang
 {
     public class Exception : System.Exception
     {
-        public Exception(string message) : base(message)
-        {
-        }
     }
 }

@@ -31,8 +31,6 @@ namespace Xamarin.Forms
 
     public static class Forms
     {
-        public static bool IsInitialized { get; private set; }
-
         public static void Init(Context activity, Bundle bundle)
         {
             Platform.Android.Platform.Context = activity;
@@ -40,7 +38,6 @@ namespace Xamarin.Forms
             Device.Info = new HeadlessDeviceInfo();
             DependencyService.Register<ISystemResourcesProvider, HeadlessResourcesProvider>();
             Registrar.RegisterAll(new[] { typeof(ExportRendererAttribute) });
-            IsInitialized = true;
         }
     }
 }

@@ -1,3 +1,4 @@
+// The phone stand-in's console: see Phone.cs.
 using System;
 using System.IO;
 

@@ -1,3 +1,4 @@
+// The web server stand-in's console: see WebServer.cs.
 using System;
 using System.Threading;
 
