@@ -25,7 +25,7 @@ namespace AndroidForm.SnRutilities
             return Connectivity.NetworkAccess == NetworkAccess.Internet;
         }
 
-        static T Durum<T>(Status status, T sonuc)
+        static string Durum(Status status, string sonuc)
         {
             LoadingPage.status = status;
             return sonuc;
