@@ -134,18 +134,15 @@ namespace AndroidForm
                 // read afterwards.
                 View[] entry_values = entries_view.Children.Where(v => v.GetType() == typeof(Entry)).ToArray();
 
+                // Each press builds its query on a copy, so a second press does not extend the
+                // first one's.
+                string url_parameters = this.url_parameters;
                 int quest_counter = 0;
                 foreach (KeyValuePair<String, Entry> a in entries_dict)
                 {
-                    // Values are appended to url_parameters without URL-encoding, and the field
-                    // keeps its text between clicks, so a second press extends the query built by
-                    // the first.
-                    url_parameters += string.Format("{0}={1}", a.Key, a.Value.Text);
+                    url_parameters += string.Format("{0}={1}", a.Key, Uri.EscapeDataString(a.Value.Text ?? ""));
                     quest_counter += 1;
-                    // The separator count follows labels_title.Length rather than
-                    // entries_dict.Count; with hidden entries the two differ and the "&" may be
-                    // skipped or left trailing.
-                    if (quest_counter != labels_title.Length)
+                    if (quest_counter != entries_dict.Count)
                     {
                         url_parameters += "&";
                     }
@@ -164,16 +161,14 @@ namespace AndroidForm
                         }
                     case "GET":
                         Dictionary<string, string> attr = Converter.AttrToDictionary(await WebsUtil.SendParameter(this.useraction, url_parameters));
-                        // If the response lacks "Result", TryGetValue sets Result to null, so
-                        // neither branch below runs and only the view switch happens.
+                        // If the response lacks "Result", TryGetValue sets Result to null, which
+                        // counts as a failure below.
                         attr.TryGetValue("Result", out Result);
                         attr.TryGetValue("Result_MSG", out Result_MSG);
                         attr.Clear();
                         break;
                 }
 
-                // Any Result other than "SUCCESS" or "FAILED" shows no alert and leaves
-                // ResultLabel empty.
                 if (Result == "SUCCESS")
                 {
                     Result_MSG += "\n" + success_message;
@@ -181,7 +176,7 @@ namespace AndroidForm
                     await Application.Current.MainPage.DisplayAlert("İŞLEM - " + MainTitle, Result_MSG, "X");
                     SetResult(Result_MSG, true);
                 }
-                else if (Result == "FAILED")
+                else
                 {
                     await Application.Current.MainPage.DisplayAlert("İŞLEM - " + MainTitle, Result_MSG, "X");
                     SetResult(Result_MSG, false);

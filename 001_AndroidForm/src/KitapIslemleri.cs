@@ -22,10 +22,12 @@ namespace AndroidForm
         /// örneğin AYT sınıfı için sınıf kodu 9 ve şubeNo -1
         /// 9A sınıfı için sınıf kodu 9 ve şubeNo 0
         /// </summary>
+        [JsonProperty]
         public int sinifSubeNo { get; private set; }
         /// <summary>
         /// Sınıf şubesi adı. Örneğin 9-A veya AYT
         /// </summary>
+        [JsonProperty]
         public string kitaplikAdi { get; private set; }
         /// <summary>
         /// Test kitaplarının sayısı

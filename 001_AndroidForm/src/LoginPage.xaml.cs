@@ -15,6 +15,7 @@ namespace AndroidForm
     {
         Thread thread;
         bool timerSet = false;
+        int timerNo = 0;
 
         public LoginPage() {
             InitializeComponent();
@@ -46,11 +47,10 @@ namespace AndroidForm
 
             Device.BeginInvokeOnMainThread(async () => {
 
-                string requestString = $"kullanici_adi={giris_kullanici_adi.Text}&sifre={giris_sifre.Text}";
+                string requestString = $"kullanici_adi={Uri.EscapeDataString(giris_kullanici_adi.Text)}&sifre={Uri.EscapeDataString(giris_sifre.Text)}";
                 Dictionary<string, string> attributes = Converter.AttrToDictionary(await WebsUtil.SendParameter("signin", requestString));
-                // TryGetValue sets LoadingPage.email to null when the reply has no email key, and
-                // this happens before Result is checked, so a failed sign-in also overwrites it.
-                attributes.TryGetValue("email", out LoadingPage.email);
+                // A reply with no email key, as a failed sign-in gives, keeps the email there is.
+                LoadingPage.email = attributes.GetValueOrDefault("email", LoadingPage.email);
 
                 string Result; attributes.TryGetValue("Result", out Result);
                 string Result_MSG; attributes.TryGetValue("Result_MSG", out Result_MSG);
@@ -72,7 +72,7 @@ namespace AndroidForm
 
                 EndUpdateSigninTimer();
                 // UpdateSigninTimer sets timerSet and posts its loop to the main thread, and then
-                // the thread itself returns. The loop ends only when timerSet is false.
+                // the thread itself returns. The loop ends at the next EndUpdateSigninTimer.
                 thread = new Thread(() => UpdateSigninTimer(10));
                 thread.Start();
 
@@ -82,6 +82,7 @@ namespace AndroidForm
 
         private void EndUpdateSigninTimer() {
             timerSet = false;
+            timerNo++;
         }
         /// <summary>
         /// once_per_second is the number of seconds to wait between checks. For example, 10 gives
@@ -91,16 +92,18 @@ namespace AndroidForm
         {
 
             timerSet = true;
+            int no = timerNo;
 
             Device.BeginInvokeOnMainThread(async () => {
 
                 // The loop runs on the main thread, so reading the Entry text and setting
-                // IsVisible here need no further marshalling.
-                while (timerSet) {
+                // IsVisible here need no further marshalling. A later EndUpdateSigninTimer ends
+                // it even when a new loop has set timerSet again.
+                while (timerSet && no == timerNo) {
 
                 // Each pass reads the Entry text again, so editing the sign-in fields changes
                 // which account is re-checked.
-                string requestString = $"kullanici_adi={giris_kullanici_adi.Text}&sifre={giris_sifre.Text}";
+                string requestString = $"kullanici_adi={Uri.EscapeDataString(giris_kullanici_adi.Text)}&sifre={Uri.EscapeDataString(giris_sifre.Text)}";
                 Dictionary<string, string> attributes = Converter.AttrToDictionary(await WebsUtil.SendParameter("signin", requestString));
 
                 string Result; attributes.TryGetValue("Result", out Result);
@@ -131,7 +134,7 @@ namespace AndroidForm
 
             Device.BeginInvokeOnMainThread(async () => {
 
-                string requestString = $"kullanici_adi={kayit_kullanici_adi.Text}&sifre={kayit_sifre.Text}&email={kayit_email.Text}";
+                string requestString = $"kullanici_adi={Uri.EscapeDataString(kayit_kullanici_adi.Text)}&sifre={Uri.EscapeDataString(kayit_sifre.Text)}&email={Uri.EscapeDataString(kayit_email.Text)}";
                 Dictionary<string, string> attributes = Converter.AttrToDictionary(await WebsUtil.SendParameter("signup", requestString));
                 
                 string Result;  attributes.TryGetValue("Result", out Result);
@@ -238,7 +241,7 @@ namespace AndroidForm
             string IBAN_msg = "Talebiniz bize ulaştı. Hesabınızı aktifleştirmemiz için lütfen aşağıdaki IBAN No'muza 3 iş günü içinde ödeme yapın.\n" +
                 " IBAN (Enpara) : TR00 0000 0000 0000 0000 0000 00";
 
-            string requestString = $"check=talep_data&kullanici_adi={giris_kullanici_adi.Text}";
+            string requestString = $"check=talep_data&kullanici_adi={Uri.EscapeDataString(giris_kullanici_adi.Text)}";
             // The useraction text is used both as the request action here and as FormPage's first
             // argument below.
             var attr = Converter.AttrToDictionary(await WebsUtil.SendParameter(entries_dict["useraction"].Text, requestString));

@@ -33,8 +33,8 @@ namespace AndroidForm
         }
         public SayfaSistemi Sifirla()
         {
-            // Resets to one item per page and one item, giving a single page; the current page is
-            // left unchanged.
+            // Resets to one item per page and one item, giving a single page, and returns to it.
+            sayfaDongusuVerisi.Sifirla();
             return this.Guncelle(1, 1);
         }
         /// <summary>

@@ -94,13 +94,13 @@ namespace AndroidForm
         {
             // The reward amount is re-read from testUygulamasi at call time. With kullanim_hakki
             // at 5 and odul_kullanim_hakki at 2, the count becomes 7, and 7 is stored as
-            // test_cozme_hakki before saving.
+            // kullanim_hakki before saving; test_cozme_hakki keeps the daily bonus.
             int odul = checkDataManager.testUygulamasi.odul_kullanim_hakki;
             kullanim_hakki += odul;
             // DisplayAlert is not awaited, so the count is stored and saved while the alert is
             // still open.
             Application.Current.MainPage.DisplayAlert("ÖDÜL", "Ödül olarak |" + odul + "| yeni günlük \"internetsiz test çözme hakkı\" kazandınız! \n" + kullanim_hakki_istatistik(), "X");
-            checkDataManager.testUygulamasi.test_cozme_hakki = kullanim_hakki;
+            Xamarin.Essentials.Preferences.Set("kullanim_hakki", kullanim_hakki.ToString());
             checkDataManager.PreferencesSave();
         }
 
@@ -175,9 +175,9 @@ namespace AndroidForm
                 {
                     if (!gunlukodulualdi)
                     {
-                        // The bonus is added to the in-memory count only; test_cozme_hakki is not
-                        // written back here, unlike in Odullendir. With kullanim_hakki at 5 and
-                        // test_cozme_hakki at 3, the count becomes 8.
+                        // The daily bonus test_cozme_hakki is added to the count, which
+                        // PreferencesSave keeps. With kullanim_hakki at 5 and test_cozme_hakki at 3,
+                        // the count becomes 8.
                         kullanim_hakki += test_cozme_hakki;
                         checkDataManager.PreferencesSave();
                         msg = test_cozme_hakki + " yeni günlük \"internetsiz test çözme hakkı\" kazandınız! \n" + kullanim_hakki_istatistik();

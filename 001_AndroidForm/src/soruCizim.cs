@@ -37,7 +37,7 @@ namespace AndroidForm
         {
             soru_no.Text = "";
             soru.Text = "";
-            image = null;
+            image.Source = null;
             dogru_cevap = Cevap.Bos;
             secili_cevap = Cevap.Bos;
             foreach (Label degerlerim in soru_degerler)

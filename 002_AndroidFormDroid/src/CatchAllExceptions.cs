@@ -30,10 +30,10 @@ namespace AndroidForm.Droid
                      "Time: {0}\r\nError: Unhandled Exception\r\n{1}",
                      DateTime.Now,
                      exception.ToString());
-                // If there is no current application or main page, this throws and the log line
-                // below is skipped too.
-                Application.Current.MainPage.DisplayAlert("HATA", errorMessage, "X");
+                // The report is logged first, since the alert throws when there is no current
+                // application or main page.
                 Android.Util.Log.Error("Crash Report", errorMessage);
+                Application.Current.MainPage.DisplayAlert("HATA", errorMessage, "X");
             }
             catch
             {

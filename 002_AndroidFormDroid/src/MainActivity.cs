@@ -30,6 +30,8 @@ namespace AndroidForm.Droid
 			{
 				// The crash hooks are attached before the init steps so that failures during them
 				// are reported.
+				AppDomain.CurrentDomain.UnhandledException -= CatchAllExceptions.CurrentDomainOnUnhandledException;
+				TaskScheduler.UnobservedTaskException -= CatchAllExceptions.TaskSchedulerOnUnobservedTaskException;
 				AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CatchAllExceptions.CurrentDomainOnUnhandledException);
 				TaskScheduler.UnobservedTaskException += new EventHandler<UnobservedTaskExceptionEventArgs>(CatchAllExceptions.TaskSchedulerOnUnobservedTaskException);
 				Xamarin.Essentials.Platform.Init(this, savedInstanceState);
@@ -45,8 +47,9 @@ namespace AndroidForm.Droid
 			}
 			catch (Java.Lang.Exception e)
 			{
-				// Only Java.Lang.Exception is caught here. Other exceptions leave OnCreate.
-				Xamarin.Forms.Application.Current.MainPage.DisplayAlert("ERR", e.Message, "X");
+				// Only Java.Lang.Exception is caught here. Other exceptions leave OnCreate. Before the
+				// application is loaded there is no page to show it on.
+				Xamarin.Forms.Application.Current?.MainPage?.DisplayAlert("ERR", e.Message, "X");
 			}
 		}
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Android.Content.PM.Permission[] grantResults)

@@ -41,6 +41,9 @@ namespace Server
         /// <summary>The premium request forms that were recorded, each as its posted fields.</summary>
         public List<Dictionary<string, string>> PremiumRequests { get; } = new List<Dictionary<string, string>>();
 
+        /// <summary>How many sign-in requests have arrived.</summary>
+        public int SignIns;
+
         /// <summary>Port 0 takes a free port.</summary>
         public WebServer(int port = 0)
         {
@@ -119,6 +122,7 @@ namespace Server
                 switch (action)
                 {
                     case "signin":
+                        SignIns++;
                         if (user == null || user.Password != query.GetValueOrDefault("sifre"))
                             return Attributes("FAILED", "Kullanıcı adı veya şifre yanlış");
                         return Attributes("SUCCESS", "Hoş geldiniz " + user.Name) + "&email=" + Uri.EscapeDataString(user.Email);

@@ -76,6 +76,7 @@ namespace AndroidForm.Tests
             prefs["check_Sinif6Test"] = record.ToString();
             File.WriteAllText(path, prefs.ToString());
             Run(nameof(OfflineDayStage), server, data);
+            server.Dispose();
             Run(nameof(NextDayStage), server, data);
         }
 
@@ -93,6 +94,8 @@ namespace AndroidForm.Tests
             phone.See("[Türkçe]");
             phone.NotSee("ALERT");
             Assert.Equal(8, SecondPage.kullanim_hakki);
+            phone.OnMain(SecondPage.Odullendir);
+            Assert.Contains("Hakkı : 10", phone.Alert("ÖDÜL"));
         }
 
         static void OfflineDayStage(string data)
@@ -101,10 +104,11 @@ namespace AndroidForm.Tests
             Assert.Contains("Bugün uygulamanıza internetsiz giriş yaptınız", phone.Alert("Bildirim"));
         }
 
+        /// <summary>The server is down, so the kept record gives the day's bonus.</summary>
         static void NextDayStage(string data)
         {
             using var phone = Ekran.Start(data);
-            Assert.Contains("Hakkı : 11", phone.Alert("Bildirim"));
+            Assert.Contains("Hakkı : 13", phone.Alert("Bildirim"));
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading;
 using AndroidForm.SnRutilities;
 using Server;
 using Xamarin.Essentials;
@@ -14,6 +15,7 @@ namespace AndroidForm.Tests
         const string SignUpView = "Bir hesabınız yok mu? Kayıt olmak için tıklayın";
         const string NamePlaceholder = "Buraya bir kullanıcı adı girin";
         const string PasswordPlaceholder = "Buraya bir şifre girin";
+        const string Password = "parola+1";
 
         static void Run(string stage, WebServer server = null, string data = null)
         {
@@ -26,7 +28,7 @@ namespace AndroidForm.Tests
         {
             var server = new WebServer();
             WebsUtil.Domain = server.Url;
-            server.Users.Add(new User { Name = "veli", Password = "parola", Email = "veli@example.com" });
+            server.Users.Add(new User { Name = "veli", Password = Password, Email = "veli@example.com" });
             return server;
         }
 
@@ -71,7 +73,7 @@ namespace AndroidForm.Tests
         {
             using var phone = OpenLogin(data);
             phone.Tap(SignUpView);
-            SignUp(phone, "ayse", "gizli", "ayse@example.com");
+            SignUp(phone, "ayse", "gizli", "ayse+okul@example.com");
             Assert.Contains("Hesabınız oluşturuldu", phone.Alert("KAYIT BAŞARILI"));
             phone.Tap("X");
             phone.Alert("İŞLEM");
@@ -79,7 +81,7 @@ namespace AndroidForm.Tests
             phone.Alert("GİRİŞ BAŞARILI");
             phone.Tap("X");
             phone.See("[" + Premium + "]");
-            Assert.Equal("ayse@example.com", LoadingPage.email);
+            Assert.Equal("ayse+okul@example.com", LoadingPage.email);
             phone.Tap("Kaydol");
             Assert.Contains("Bu kullanıcı adı zaten alınmış", phone.Alert("KAYIT BAŞARISIZ"));
             phone.Tap("X");
@@ -92,11 +94,11 @@ namespace AndroidForm.Tests
             phone.Tap("X");
             phone.Tap("DEVAM");
             phone.Alert("GİRİŞ BAŞARILI");
-            Assert.Equal("ayse@example.com", LoadingPage.email);
+            Assert.Equal("ayse+okul@example.com", LoadingPage.email);
         }
 
         [Fact]
-        public void SignIn_RightPasswordSwapsTheViewsAndRechecks_WrongOneStays() => Run(nameof(SignInStage));
+        public void SignIn_RightPasswordSwapsTheViewsAndRechecksOnce_WrongOneStays() => Run(nameof(SignInStage));
 
         static void SignInStage(string data)
         {
@@ -107,7 +109,7 @@ namespace AndroidForm.Tests
             phone.Tap("X");
             phone.See("[Giriş Yap]");
             phone.NotSee(Premium);
-            SignIn(phone, "veli", "parola");
+            SignIn(phone, "veli", Password);
             phone.Alert("GİRİŞ BAŞARILI");
             phone.Tap("X");
             phone.See("[" + Premium + "]");
@@ -116,6 +118,16 @@ namespace AndroidForm.Tests
             lock (server.Users) server.Users[0].Password = "yeni";
             phone.See("[Giriş Yap]", 15);
             phone.NotSee(Premium);
+            SignIn(phone, "veli", "yeni");
+            phone.Alert("GİRİŞ BAŞARILI");
+            phone.Tap("X");
+            phone.See("[" + Premium + "]");
+            Thread.Sleep(1000);
+            int before = server.SignIns;
+            Assert.True(SpinWait.SpinUntil(() => server.SignIns > before, 15_000));
+            before = server.SignIns;
+            Thread.Sleep(15_000);
+            Assert.Equal(1, server.SignIns - before);
         }
 
         [Fact]
@@ -153,14 +165,14 @@ namespace AndroidForm.Tests
         public void ForgotPassword_SendsAndShowsTheServersAnswer()
         {
             using var server = new WebServer();
-            server.Users.Add(new User { Name = "veli", Password = "parola", Email = "veli@example.com" });
+            server.Users.Add(new User { Name = "veli", Password = "parola", Email = "veli+okul@example.com" });
             Run(nameof(ForgotStage), server);
         }
 
         static void ForgotStage(string data)
         {
             using var phone = OpenLogin(data);
-            foreach (var (who, found) in new[] { ("veli@example.com", true), ("kimse", false) })
+            foreach (var (who, found) in new[] { ("veli+okul@example.com", true), ("kimse", false) })
             {
                 if (!found) OpenLogin(phone);
                 phone.Tap("Şifremi Unuttum");
@@ -169,7 +181,7 @@ namespace AndroidForm.Tests
                 phone.Type(phone.LineOf(l => l.Target is Entry), who);
                 phone.Tap("Gönder");
                 string alert = phone.Alert("İŞLEM - Şifre Değiştirme Formu");
-                Assert.Contains(found ? "veli@example.com adresine gönderildi" : "hesap bulunamadı", alert);
+                Assert.Contains(found ? "veli+okul@example.com adresine gönderildi" : "hesap bulunamadı", alert);
                 Assert.Equal(found, alert.Contains("İŞLEM BAŞARILI"));
                 phone.Tap("X");
                 phone.NotSee("[Gönder]");
@@ -188,7 +200,7 @@ namespace AndroidForm.Tests
             foreach (bool sent in new[] { true, false })
             {
                 if (!sent) OpenLogin(phone);
-                SignIn(phone, "veli", "parola");
+                SignIn(phone, "veli", Password);
                 phone.Alert("GİRİŞ BAŞARILI");
                 phone.Tap("X");
                 phone.Tap(Premium);
