@@ -46,10 +46,9 @@ namespace AndroidForm
             // or the alert appears.
             Device.BeginInvokeOnMainThread(async () =>
             {
-                string l_listfiles = "";
                 // An empty result is taken as a failed fetch; a non-empty reply replaces the
                 // cached list.
-                l_listfiles = await GetHtmlAsync2("listfiles", 3);
+                string l_listfiles = await GetHtmlAsync("listfiles", 3);
                 if (l_listfiles != "")
                 {
                     Preferences.Set("listfiles", l_listfiles);
@@ -66,13 +65,11 @@ namespace AndroidForm
                 {
                     // Each "<br>"-separated entry becomes one book button, in server order; empty
                     // entries still get a button.
-                    string[] l_l_l_listfiles = l_listfiles.Split("<br>");
+                    string[] l_titles = l_listfiles.Split("<br>");
                     List<Button> kitaplar = new List<Button>();
-                    int s_s = 0;
-                    foreach (string l_title in l_l_l_listfiles)
+                    foreach (string l_title in l_titles)
                     {
                         kitaplar.Add(DrawBook(l_title));
-                        s_s++;
                     }
 
                     Grid gr = new Grid();
@@ -100,7 +97,7 @@ namespace AndroidForm
                         }
                         s_j++;
                     }
-                    while (s_j < s_s);
+                    while (s_j < kitaplar.Count);
 
                     MainLayout.Children.Add(gr);
                 }
@@ -123,7 +120,7 @@ namespace AndroidForm
         /// </summary>
         private Button DrawBook(string title)
         {
-            Button p0 = new Button()
+            Button kitap_buton = new Button()
             {
                 Text = title,
                 TextColor = Color.White,
@@ -137,7 +134,7 @@ namespace AndroidForm
 
                 IsVisible = true
             };
-            p0.Clicked += async (o, s) =>
+            kitap_buton.Clicked += async (o, s) =>
             {
                 // While a download runs, only the book matching AppName may reopen its loading
                 // page; others get an alert.
@@ -172,7 +169,7 @@ namespace AndroidForm
                     await this.DisplayAlert("HATA", exception.ToString(), "X");
                 }
             };
-            return p0;
+            return kitap_buton;
         }
         /// <summary>
         /// Returns true when the back press was handled here, false to let the platform handle it.

@@ -43,7 +43,7 @@ namespace AndroidForm.SnRutilities
 
         public Task<bool> LoadAppURL(Action bitti)
         {
-            return Yukle(bitti, () => WebsUtil.GetHtmlAsync2(WebsUtil.veriYolu + Uri.EscapeDataString(WebsUtil.AppName) + ".json", 60));
+            return Yukle(bitti, () => WebsUtil.GetHtmlAsync(WebsUtil.veriYolu + Uri.EscapeDataString(WebsUtil.AppName) + ".json", 60));
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace AndroidForm.SnRutilities
             {
                 LoadingPage.UpdateProgressString("Yükleniyor", 0);
                 TestUygulamasi kayitli = JsonConvert.DeserializeObject<TestUygulamasi>(Preferences.Get(kayitAnahtari, ""));
-                string kayit = await WebsUtil.GetHtmlAsync2(WebsUtil.islemYolu + "?check=app_data&app=" + Uri.EscapeDataString(WebsUtil.AppName), 10);
+                string kayit = await WebsUtil.GetHtmlAsync(WebsUtil.islemYolu + "?check=app_data&app=" + Uri.EscapeDataString(WebsUtil.AppName), 10);
                 string veri = kayit == "" ? "" : await indir();
                 TestUygulamasi yeni = veri == "" ? null : JsonConvert.DeserializeObject<TestUygulamasi>(kayit);
                 if (yeni != null)

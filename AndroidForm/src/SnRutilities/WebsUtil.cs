@@ -35,7 +35,7 @@ namespace AndroidForm.SnRutilities
         /// Returns "" when the network is off, the server does not answer in time or answers with
         /// an error.
         /// </summary>
-        public static async Task<string> GetHtmlAsync2(string path, int timeout)
+        public static async Task<string> GetHtmlAsync(string path, int timeout)
         {
             if (!BaglantiKontrol()) return Durum(Status.Offline, "");
             try
@@ -53,7 +53,7 @@ namespace AndroidForm.SnRutilities
 
         public static Task<string> SendParameter(string useraction, string parameters)
         {
-            return GetHtmlAsync2(islemYolu + "?useraction=" + useraction + "&" + parameters, 10);
+            return GetHtmlAsync(islemYolu + "?useraction=" + useraction + "&" + parameters, 10);
         }
 
         /// <summary>
