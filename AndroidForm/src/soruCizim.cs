@@ -78,11 +78,7 @@ namespace AndroidForm
                 // stay hidden because the choices are part of the picture.
                 for (int i = 0; i < UygulamaOlusturucu.s1k_sayisi; i++)
                 {
-                    Button tmp;
-                    Cevap verr = Cevap.Bos;
                     soru_degerler[i].Margin = new Thickness(0);
-
-                    Enum.TryParse(soru_cevaplar[i].Text, out verr);
 
                     // Star sizing from the constructor would spread the buttons over the full
                     // width, so every column and row is set to Auto on each pass.
@@ -97,14 +93,13 @@ namespace AndroidForm
                     if (!layout_cevaplar.Children.Contains(soru_cevaplar[i]))
                         layout_cevaplar.Children.Add(soru_cevaplar[i], i, 0);
 
-                    tmp = soru_cevaplar[i];
                     // Every button is first reset to the default colour, and only the one matching
                     // the stored answer is repainted. This keeps the previous question's highlight
                     // from carrying over.
-                    tmp.BackgroundColor = SecondPage.s1k_varsayilanRengi;
+                    soru_cevaplar[i].BackgroundColor = SecondPage.s1k_varsayilanRengi;
                     if (_soru.verilen_cevap.ToString() == soru_cevaplar[i].Text)
                     {
-                        _soru.Boya(tmp);
+                        _soru.Boya(soru_cevaplar[i]);
                     }
                 }
             }
@@ -140,11 +135,6 @@ namespace AndroidForm
                 // i. soru_.degerler must therefore hold at least s1k_sayisi entries.
                 for (int i = 0; i < UygulamaOlusturucu.s1k_sayisi; i++)
                 {
-                    Button tmp;
-                    Cevap verr = Cevap.Bos;
-
-                    Enum.TryParse(soru_cevaplar[i].Text, out verr);
-
                     soru_degerler[i].HorizontalTextAlignment = TextAlignment.Start;
                     soru_degerler[i].VerticalTextAlignment = TextAlignment.Start;
                     soru_degerler[i].FontSize = 16;
@@ -168,11 +158,10 @@ namespace AndroidForm
                     // The 27-unit top margin lines the choice text up with its 75-high round
                     // button. Image mode resets this margin to 0.
                     soru_degerler[i].Margin = new Thickness(0, 27, 0, 0);
-                    tmp = soru_cevaplar[i];
-                    tmp.BackgroundColor = SecondPage.s1k_varsayilanRengi;
+                    soru_cevaplar[i].BackgroundColor = SecondPage.s1k_varsayilanRengi;
                     if (soru_.verilen_cevap.ToString() == soru_cevaplar[i].Text)
                     {
-                        soru_.Boya(tmp);
+                        soru_.Boya(soru_cevaplar[i]);
                     }
                 }
             }
@@ -222,8 +211,8 @@ namespace AndroidForm
                     HeightRequest = 75
                 };
 
-                Cevap verr = Cevap.Bos;
-                Enum.TryParse(soru_cevap.Text, out verr);
+                Cevap cevap = Cevap.Bos;
+                Enum.TryParse(soru_cevap.Text, out cevap);
 
                 // Each pass adds two star columns and one star row. With five choices the grid
                 // gets 10 columns and 5 rows, enough for a row of buttons (image mode) or a
@@ -253,10 +242,10 @@ namespace AndroidForm
 
                             // soru_id is soru_no - 1, so this lookup finds the shown question only
                             // while sorular_ is stored in soru_no order starting at 1.
-                            Soru soruuuu = Kitaplik_app.suankitk.test.sorular_[soru_id];
-                            soruuuu.CevapVer(verr, soru_cevap);
-                            secili_cevap=verr;
-                            soruuuu.Boya(soru_cevap);
+                            Soru _soru = Kitaplik_app.suankitk.test.sorular_[soru_id];
+                            _soru.CevapVer(cevap, soru_cevap);
+                            secili_cevap=cevap;
+                            _soru.Boya(soru_cevap);
                             // When SecondPage.internetli is false, statistics are always computed.
                             // When it is true, they are computed without cost if a connection
                             // exists, and otherwise only while offline allowance remains.
@@ -292,12 +281,10 @@ namespace AndroidForm
 
                 soru_cevaplar.Add(soru_cevap);
 
-                ((Layout)layout_cevaplar).IsClippedToBounds = true;
-
-                var degerlerim = new Label();
+                layout_cevaplar.IsClippedToBounds = true;
 
 
-                soru_degerler.Add(degerlerim);
+                soru_degerler.Add(new Label());
             }
 
             cevabi_gor = new Button()
