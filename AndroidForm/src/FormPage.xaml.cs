@@ -77,7 +77,7 @@ namespace AndroidForm
             // The extra row holds the send button after the last entry row.
             entries_grid.RowDefinitions.Insert(0, new RowDefinition() { Height = new GridLength(1, GridUnitType.Auto) });
             Button send_button = new Button() { Text = button_apply_text, VerticalOptions = LayoutOptions.FillAndExpand, HorizontalOptions = LayoutOptions.EndAndExpand };
-            send_button.Clicked += new EventHandler(Gonder);
+            send_button.Clicked += Gonder;
             entries_grid.Children.Add(send_button, 2, row);
             row++;
         }

@@ -101,9 +101,9 @@ namespace AndroidForm
         {
             get
             {
-                int so_s = 0;
-                this.testler.ForEach(tt => so_s += tt.soruSayisi);
-                return so_s;
+                int count = 0;
+                this.testler.ForEach(tt => count += tt.soruSayisi);
+                return count;
             }
         }
         public string dersAdi { get; } = "";

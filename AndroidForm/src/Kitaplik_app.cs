@@ -26,7 +26,7 @@ namespace AndroidForm
         public SecondPage anasayfa;
         Button biziDestekleyin;
         Button digerUygulamalarimiz;
-        Button youTubeHesap;
+        Button reklamsizKullanim;
         public static Switch sc = new Switch();
         public SayfaSistemi sayfaSistemi;
         public SayfaGrid[] sayfaGridler;
@@ -136,7 +136,7 @@ namespace AndroidForm
             sc_grid.RowDefinitions.Add(rdef2);
             sc_grid.RowDefinitions.Add(rdef3);
             sc_lbl = new Label();
-            sc_lbl.FontAttributes = (FontAttributes.Bold);
+            sc_lbl.FontAttributes = FontAttributes.Bold;
             sc_lbl.FontSize = 25;
             sc_lbl.TextColor = Color.LightBlue;
             sc_lbl.Text = "İSTATİSTİK";
@@ -202,7 +202,7 @@ namespace AndroidForm
 
 
             };
-            youTubeHesap = new Button()
+            reklamsizKullanim = new Button()
             {
                 BackgroundColor = Color.Yellow,
                 TextColor = Color.Black,
@@ -214,7 +214,7 @@ namespace AndroidForm
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 HorizontalOptions = LayoutOptions.FillAndExpand
             };
-            youTubeHesap.Clicked += (s, e) =>
+            reklamsizKullanim.Clicked += (s, e) =>
             {
 
                 anasayfa.ReklamsizKullanimSor();
@@ -364,7 +364,7 @@ namespace AndroidForm
                sc_grid.Children.Add(sc, 1, 1);
                sc_grid.Children.Add(biziDestekleyin, 0, 0);
                sc_grid.Children.Add(digerUygulamalarimiz, 0, 1);
-               sc_grid.Children.Add(youTubeHesap, 0, 2);
+               sc_grid.Children.Add(reklamsizKullanim, 0, 2);
                sc_grid.Children.Add(SinavSure, 2, 0);
                sc_grid.Children.Add(SinavYap, 2, 1);
                sc_grid.Children.Add(SinavBitir, 2, 2);
@@ -374,7 +374,7 @@ namespace AndroidForm
                AddToMainViewList(kitap_grid, new Thickness(0, 10, 0, 0));
                AddToMainViewList(sayfa1, new Thickness(0, 10, 0, 0));
 
-               AddToMainViewList(sc_grid, new Thickness(0, 75, 00, 0));
+               AddToMainViewList(sc_grid, new Thickness(0, 75, 0, 0));
                AddToMainViewList(istatistik_lay, new Thickness(0, 150, 0, 0));
 
                // Each question slot sits one t_hght lower than the last, starting one step below
@@ -403,7 +403,7 @@ namespace AndroidForm
         {
             TestKitabi_app testkitabi_app = new TestKitabi_app(testKitabiSayisi, this, tk_no, tk.dersAdi, tk.soruTip, tk.testler, tk.testSayisi);
             testkitaplari.Add(testkitabi_app);
-            testKitabiSayisi += +1;
+            testKitabiSayisi++;
         }
         int cd_count
         {
@@ -416,7 +416,7 @@ namespace AndroidForm
         {
             // Decimal division keeps the fraction so rd_count can round it up: 9 books over 4
             // columns gives 2.25 and so 3 rows.
-            get { return ((decimal)testKitabiSayisi) / (decimal)cd_count; }
+            get { return (decimal)testKitabiSayisi / cd_count; }
         }
         /// <summary>
         /// Rounded up so a partly filled last row still gets a row; with no books this is 0 rows.
@@ -709,7 +709,7 @@ namespace AndroidForm
             {
                 kt.istatistikHesapla();
             }
-            else if (!goster)
+            else
             {
 
                 // Turning the statistics off resets the shared counts for the current test, so

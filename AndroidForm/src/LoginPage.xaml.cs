@@ -67,8 +67,8 @@ namespace AndroidForm
 
                 // Each view shows when the other is hidden, so a non-SUCCESS result keeps sign-in
                 // visible.
-                sign_in_view.IsVisible = (Result == "SUCCESS" ? false : true);
-                signed_in_view.IsVisible = (Result == "SUCCESS" ? true : false);
+                sign_in_view.IsVisible = Result != "SUCCESS";
+                signed_in_view.IsVisible = Result == "SUCCESS";
 
                 EndUpdateSigninTimer();
                 // UpdateSigninTimer sets timerSet and posts its loop to the main thread, and then
@@ -108,8 +108,8 @@ namespace AndroidForm
 
                 string Result; attributes.TryGetValue("Result", out Result);
                 
-                sign_in_view.IsVisible = (Result == "SUCCESS" ? false : true);
-                signed_in_view.IsVisible = (Result == "SUCCESS" ? true : false);
+                sign_in_view.IsVisible = Result != "SUCCESS";
+                signed_in_view.IsVisible = Result == "SUCCESS";
                 attributes.Clear();
 
                 // The wait starts after the reply arrives, so one cycle takes ten seconds plus the
@@ -199,13 +199,9 @@ namespace AndroidForm
                 "Banka IBAN No'nuz"
             };
 
-            // These prefill the three visible fields, and the user can overwrite them.
-            string s1 = "Syrozo";
-            string s2 = "Lanmelia";
-            string s3 = "TR00 0000 0000 0000 0000 0000 00";
-
             // The first four entries are hidden and pass the action, the credentials and the email
-            // along with the form. Only the last three use labels, indexed 0 to 2.
+            // along with the form. Only the last three use labels, indexed 0 to 2; they come
+            // prefilled, and the user can overwrite them.
             Dictionary<string, Entry> entries_dict = new Dictionary<string, Entry>() {
                 { "useraction", new Entry() { Text = "PremiumSatinAlmaTalebi", IsVisible = false,
                     VerticalOptions = LayoutOptions.FillAndExpand,
@@ -223,15 +219,15 @@ namespace AndroidForm
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                 } },
-                { "musteri_adi", new Entry() { Placeholder=labels[0], Text = s1,
+                { "musteri_adi", new Entry() { Placeholder=labels[0], Text = "Syrozo",
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                 } },
-                { "musteri_soyadi", new Entry() { Placeholder=labels[1], Text = s2,
+                { "musteri_soyadi", new Entry() { Placeholder=labels[1], Text = "Lanmelia",
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                 } },
-                { "musteri_IBAN", new Entry() { Placeholder=labels[2], Text=s3,
+                { "musteri_IBAN", new Entry() { Placeholder=labels[2], Text = "TR00 0000 0000 0000 0000 0000 00",
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                 } }

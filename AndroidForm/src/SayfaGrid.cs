@@ -83,27 +83,27 @@ namespace AndroidForm
                 columnDefinition.Width = new GridLength(100, GridUnitType.Star);
                 this.ColumnDefinitions.Add(columnDefinition);
             }
-            RowDefinition re = new RowDefinition();
-            re.Height = new GridLength(100, GridUnitType.Auto);
-            this.RowDefinitions.Add(re);
+            RowDefinition rowDefinition = new RowDefinition();
+            rowDefinition.Height = new GridLength(100, GridUnitType.Auto);
+            this.RowDefinitions.Add(rowDefinition);
 
             this.HorizontalOptions = LayoutOptions.Center;
             // After moving, every grid of the system is refreshed, so the paired grid's label
             // stays in step.
-            geri_buton.Clicked += (e, m) =>
+            geri_buton.Clicked += (s, e) =>
             {
                 sayfaDongusuVerisi.SayfaGeri(onSayfaGeri);
-                foreach(var v1 in sayfaSistemi.sayfaGridler)
+                foreach (var sayfaGrid in sayfaSistemi.sayfaGridler)
                 {
-                    v1.Guncelle(sayfaDongusuVerisi);
+                    sayfaGrid.Guncelle(sayfaDongusuVerisi);
                 }
             };
-            ileri_buton.Clicked += (e, m) =>
+            ileri_buton.Clicked += (s, e) =>
             {
                 sayfaDongusuVerisi.SayfaGec(onSayfaGec);
-                foreach (var v1 in sayfaSistemi.sayfaGridler)
+                foreach (var sayfaGrid in sayfaSistemi.sayfaGridler)
                 {
-                    v1.Guncelle(sayfaDongusuVerisi);
+                    sayfaGrid.Guncelle(sayfaDongusuVerisi);
                 }
             };
             this.Children.Add(geri_buton, 0, 0);

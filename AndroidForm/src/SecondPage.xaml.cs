@@ -201,7 +201,7 @@ namespace AndroidForm
 
 
         public static bool sinavmod = false;
-        public static SnRutilities.Timer_util sinavTimer = new SnRutilities.Timer_util();
+        public static Timer_util sinavTimer = new Timer_util();
         public static void Sil(StackLayout stacklayout, View v)
         {
             if (stacklayout.Children.Contains(v))
@@ -290,8 +290,8 @@ namespace AndroidForm
                 // With minute = 30, the countdown starts from 1800 seconds. The first callback
                 // refreshes the on-screen time on each tick, and the second ends the exam when the
                 // count runs out.
-                int sniyeSure = Timer_util.MinuteToSeconds(minute);
-                sinavTimer.StartCountDown(sniyeSure, () => { Kitaplik_app.SinavSure.Text = Timer_util.SecondsTo_HourMinuteSeconds(sinavTimer.count); }, () => { SinaviBitir(); });
+                int saniyeSure = Timer_util.MinuteToSeconds(minute);
+                sinavTimer.StartCountDown(saniyeSure, () => { Kitaplik_app.SinavSure.Text = Timer_util.SecondsTo_HourMinuteSeconds(sinavTimer.count); }, () => { SinaviBitir(); });
             }
         }
 

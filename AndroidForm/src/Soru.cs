@@ -159,7 +159,7 @@ namespace AndroidForm
             // always set to the new one.
             if (onceki_buton != null)
                 onceki_buton.BackgroundColor = SecondPage.s1k_varsayilanRengi;
-                onceki_buton = buton;
+            onceki_buton = buton;
 
             this.verilen_cevap = cevabiniz;
             // Keeps soru_no in exactly one of dogruSorular and yanlisSorular, so a changed answer
